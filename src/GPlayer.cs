@@ -219,7 +219,7 @@ public class GPlayer : GObject
     {
         // Nothing updates after defeat, after the game state passes Game_Clear, or once game over
         // is set.
-        if (m_state == PlayerState.State_Down || GameRuns.m_state > GameRuns.GameRunState.Game_Clear || m_gameover > 0)
+        if (m_state == PlayerState.State_Down || GameRuns.m_state > GameRuns.GameState.BGameClear || m_gameover > 0)
 			return;
 		// The power-up growth steps through the first eight entries of _scale every 0.1 seconds,
 		// then starts the 15 second power-up with the hero left at the last of those eight scales.

@@ -1066,7 +1066,7 @@ public class GameRuns : GameBasic {
 	
 	void onClickActionSkill(string type)
 	{
-		if(GPlayer.m_state >= GPlayer.PlayerState.Hp_Filled || GPlayer.m_changestate >= GPlayer.PlayerState.Hp_Filled)	
+		if(GPlayer.m_state >= GPlayer.PlayerState.State_Down || GPlayer.m_changestate >= GPlayer.PlayerState.State_Down)	
 		{
 			return;
 		}		

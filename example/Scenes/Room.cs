@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public static partial class Game
+{
+	/// <summary>Scene 2, the room (the shop).</summary>
+	static void Room()
+	{
+		State<GameRoom>("GameRoom");
+	}
+}

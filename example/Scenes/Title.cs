@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public static partial class Game
+{
+	/// <summary>Scene 0, the logo.</summary>
+	static void Logo()
+	{
+	}
+
+	/// <summary>Scene 1, the title.</summary>
+	static void Title()
+	{
+	}
+}
