@@ -7,4 +7,9 @@ public static partial class Game
 	static void Battle(string name)
 	{
 	}
+
+	/// <summary>The battle's assets: prefabs, the hero's clips with their events, blank art.</summary>
+	static void BattleAssets()
+	{
+	}
 }

@@ -7,4 +7,9 @@ public static partial class Game
 	{
 		State<GameRoom>("GameRoom");
 	}
+
+	/// <summary>The room's assets.</summary>
+	static void RoomAssets()
+	{
+	}
 }

@@ -11,4 +11,9 @@ public static partial class Game
 	static void Title()
 	{
 	}
+
+	/// <summary>The quit alert prefab (prefabs/alertwindow).</summary>
+	static void TitleAssets()
+	{
+	}
 }
