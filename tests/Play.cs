@@ -33,6 +33,9 @@ public sealed class Play : IDisposable
 
 	public string Show() { return Game.Show(); }
 
+	/// <summary>Starts the program again over the same PlayerPrefs file.</summary>
+	public void Restart() { Game.Start(prefs, 1); }
+
 	public T State<T>() where T : class { return GameObject.FindWithTag("GameState").GetComponent<T>(); }
 
 	public void Dispose()

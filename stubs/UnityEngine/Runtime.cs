@@ -27,6 +27,9 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts; Unity logs them and goes on with the frame.</summary>
 		public static List<Exception> errors = new List<Exception>();
 		public static Action<string> output = Console.WriteLine;
+		/// <summary>The host's input for the next frame, handed to the objects after the Starts,
+		/// where Unity's input events come.</summary>
+		public static Action input;
 
 		public static void RegisterScene(int level, Action setup) { m_scenes[level] = setup; }
 		public static IEnumerable<GameObject> objects { get { return m_objects.ToArray(); } }
@@ -40,6 +43,7 @@ namespace UnityEngine
 			m_pendingLevel = -1;
 			loadedLevel = -1;
 			quit = false;
+			input = null;
 			loading = true;
 			errors.Clear();
 			Time.timeScale = 1;
@@ -133,6 +137,9 @@ namespace UnityEngine
 				if (StillRunning(b)) Awake(b);
 			foreach (Behaviour b in Running())
 				if (StillRunning(b) && !b.m_started) { b.m_started = true; Guard(b, "Start"); }
+			Action events = input;
+			input = null;
+			if (events != null) events();
 			foreach (string phase in new[] { "Update", "LateUpdate", "OnGUI" })
 				foreach (Behaviour b in Running())
 					if (StillRunning(b) && b.m_started) Guard(b, phase);
