@@ -125,4 +125,20 @@ public class TitleTests
 			Assert.True(Host.quit);
 		}
 	}
+
+	[Fact]
+	public void TheSameAlertWorksInTheRoomAndTheBattle()
+	{
+		foreach (int level in new[] { 2, 4 })
+			using (var play = new Play("stageno=3"))
+			{
+				AutoFade.LoadLevel(level, 1.5f, 1.5f, Color.black);
+				play.Run("wait 4", "key Escape");
+				Assert.Contains("label strComment: Are you sure quit?", play.Show());
+				Assert.Equal(0, Time.timeScale);
+				play.Run("click butAlertNO");
+				Assert.Equal(1, Time.timeScale);
+				Assert.DoesNotContain("strComment", play.Show());
+			}
+	}
 }
