@@ -117,9 +117,26 @@ public class GEnemy : GObject {
     m_chp = 0;
     if(is_mob()) {
       m_runs.SendMessage("die_actor", this, SendMessageOptions.DontRequireReceiver);
+      drop_item();
     }
     // Back to the pool: find_charobj hands out inactive copies again.
     gameObject.active = false;
+  }
+
+  /// <summary>
+  /// takegold and takefood are the chances, in percent, of leaving a coin or else a bread.
+  /// </summary>
+  void drop_item() {
+    _Mob info = GameRuns.m_mobs[m_kind];
+    string path = null;
+    if(UnityEngine.Random.Range(0, 100) < info.takegold)
+      path = "prefabs/dropitem_coin";
+    else if(UnityEngine.Random.Range(0, 100) < info.takefood)
+      path = "prefabs/dropitem_bread";
+    if(path == null) return;
+
+    GameObject ob = GameRuns.find_charobj(path);
+    ob.transform.position = transform.position;
   }
 
   void set_victory() {

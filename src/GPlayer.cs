@@ -934,7 +934,7 @@ public class GPlayer : GObject
 			
 			if(objs.Length>0) 
 			{
-				int atk=GameRoom.get_pointtype2(200, 1.3f, define._alice_skillLv[4], 1.1f, 10);
+				int atk=GameRoom.get_pointtype2(200, 1.3f, define._alice_skillLv[5], 1.1f, 10);
 				if(m_timer_cake>0)
 					atk=(int)(atk*1.5f);
 				float range=m_range*2.5f;

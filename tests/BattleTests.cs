@@ -13,6 +13,7 @@ public class BattleTests
 	{
 		var play = new Play(saved);
 		Host.LoadLevel(level);
+		Host.Frame();
 		return play;
 	}
 
@@ -30,6 +31,14 @@ public class BattleTests
 		int from = Host.loadedLevel;
 		Until(() => Host.loadedLevel != from, 5);
 		return Host.loadedLevel;
+	}
+
+	/// <summary>Runs until the screen shows the text, then a little more: what a frame shows is
+	/// clicked after the next one starts it.</summary>
+	static void WaitFor(Play play, string text)
+	{
+		Assert.True(Until(() => play.Show().Contains(text)));
+		play.Run("wait 0.1");
 	}
 
 	static T Field<T>(object o, string name)
@@ -136,8 +145,8 @@ public class BattleTests
 	{
 		using (var play = Battle(4, "stageno=49", "alice_skillLv00=40"))
 		{
-			Assert.True(Until(() => play.Show().Contains("button butClearNext"), 90));
-			play.Run("wait 0.1", "click butClearNext");
+			WaitFor(play, "button butClearNext");
+			play.Run("click butClearNext");
 			Assert.Equal(5, NextScene());
 			Assert.Contains("stageno=49", File.ReadAllText(play.prefs));
 		}
@@ -168,6 +177,160 @@ public class BattleTests
 
 			play.Run("click butPause", "click butPause3");
 			Assert.Equal(1, NextScene());
+		}
+	}
+
+	[Fact]
+	public void BreadFillsAndSummonsUnitsOneAtATimeForTheHeroKinds()
+	{
+		using (var play = Battle(4, "selected_army01=5", "armyLv04=1"))
+		{
+			string shown = play.Run("wait 6", "show");
+			Assert.Contains("label labelBreadPoint: 6", shown);
+			Assert.Contains("button butArmyCreate0", shown);
+			Assert.DoesNotContain("button butArmyCreate1", shown);
+			shown = play.Run("click butArmyCreate0", "show");
+			Assert.Contains("unit army00(Clone) x=60", shown);
+			Assert.Contains("label labelBreadPoint: 1", shown);
+			Assert.DoesNotContain("button butArmyCreate0", shown);
+
+			shown = play.Run("wait 16", "show");
+			Assert.Contains("button butArmyCreate0", shown);
+			Assert.Contains(Mobs(), m => m.m_chp < m.m_mhp && m.transform.position.x > 520);
+			shown = play.Run("click butArmyCreate1", "show");
+			Assert.Contains("unit army04(Clone)", shown);
+			Assert.DoesNotContain("button butArmyCreate0", shown);
+			shown = play.Run("wait 16", "show");
+			Assert.Contains("label labelBreadPoint: 2", shown);
+			Assert.DoesNotContain("button butArmyCreate1", shown);
+		}
+		using (var play = Battle(4))
+		{
+			WaitFor(play, "button butUpgradeBread");
+			string shown = play.Run("click butUpgradeBread", "show");
+			Assert.Contains("label labelBreadLv: 2", shown);
+			Assert.Contains("label labelBreadPoint: 0", shown);
+			Assert.Contains("slider gageBread1:", shown);
+			Assert.DoesNotContain("button butUpgradeBread", shown);
+		}
+	}
+
+	static GEnemy Nearest(float within)
+	{
+		float x = Hero().transform.position.x;
+		Until(() => Mobs().Any(m => m.transform.position.x - x < within));
+		return Mobs().OrderBy(m => m.transform.position.x).First();
+	}
+
+	[Fact]
+	public void TheSixSkillsWorkThroughTheirClipEvents()
+	{
+		using (var play = Battle(4, "stageno=9", "alice_skillLv00=5", "alice_skillLv01=1", "alice_skillLv02=1", "selected_skill1=2"))
+		{
+			GEnemy e = Nearest(100);
+			int hp = e.m_chp;
+			play.Run("click butSkill0", "click butSkill1");
+			Assert.Contains("button butSkill1", play.Show());
+			play.Run("wait 1");
+			Assert.True(e.m_chp <= hp - 20 || !e.gameObject.active);
+			play.Run("click butSkill1", "wait 1");
+			Assert.Contains("snd43", Played(play));
+			Assert.Contains("snd44", Played(play));
+		}
+		using (var play = Battle(4, "stageno=9", "alice_skillLv00=5", "selected_skill0=3", "selected_skill1=4", "alice_skillLv03=1", "alice_skillLv04=1"))
+		{
+			WaitFor(play, "button butSkill0");
+			play.Run("click butSkill0", "wait 1.5");
+			Assert.Equal(4, play.State<AudioSource>().played.Count(s => s == "snd45"));
+			WaitFor(play, "button butSkill1");
+			play.Run("click butSkill1", "wait 1");
+			Assert.Equal(1.2f, Hero().transform.localScale.y);
+			Assert.True(GPlayer.m_timer_cake > 14);
+			play.Run("wait 16");
+			Assert.Equal(1, Hero().transform.localScale.y);
+		}
+		using (var play = Battle(4, "stageno=9", "alice_skillLv00=5", "selected_skill0=5", "selected_skill1=6", "alice_skillLv05=1", "alice_skillLv06=1"))
+		{
+			WaitFor(play, "button butSkill0");
+			GEnemy e = Nearest(150);
+			int hp = e.m_chp;
+			play.Run("click butSkill0", "wait 1");
+			Assert.Contains("snd47", Played(play));
+			Assert.True(e.m_chp <= hp - 200 || !e.gameObject.active);
+			WaitFor(play, "button butSkill1");
+			string shown = play.Run("click butSkill1", "wait 1", "show");
+			Assert.Contains("snd48", Played(play));
+			Assert.Contains("unit train(Clone) x=", shown);
+			e = Nearest(1000);
+			hp = e.m_chp;
+			Assert.True(Until(() => e.m_chp < hp, 5));
+			Assert.True(Until(() => !play.Show().Contains("train(Clone)"), 15));
+		}
+	}
+
+	[Fact]
+	public void NoSkillWhileTheHeroIsDown()
+	{
+		using (var play = Battle(4, "stageno=9"))
+		{
+			Assert.True(Until(() => GPlayer.m_changestate == GPlayer.PlayerState.State_Down));
+			play.Run("click butSkill0", "wait 1");
+			Assert.Contains("button butSkill0", play.Show());
+			Assert.DoesNotContain("snd43", Played(play));
+		}
+	}
+
+	[Fact]
+	public void DroppedItemsAreTakenAndCounted()
+	{
+		using (var play = Battle(4, "stageno=1", "alice_skillLv00=5", "coin=100"))
+		{
+			Assert.True(Until(() => GameObject.Find("dropitem_coin(Clone)") != null));
+			Assert.DoesNotContain("sprite dropitem_coin", play.Run("click dropitem_coin(Clone)", "show"));
+			Assert.True(Until(() => GameObject.Find("dropitem_bread(Clone)") != null));
+			int bread = int.Parse(GameObject.Find("labelBreadPoint").GetComponent<UILabel>().text);
+			play.Run("click dropitem_bread(Clone)");
+			Assert.True(int.Parse(GameObject.Find("labelBreadPoint").GetComponent<UILabel>().text) >= bread + 2);
+			Assert.True(Until(() => play.Show().Contains("label labelCollected: 11")));
+			play.Run("wait 0.1", "click butClearNext");
+			NextScene();
+			Assert.Contains("coin=" + (100 + 11 + 4 * 3), File.ReadAllText(play.prefs));
+		}
+	}
+
+	[Fact]
+	public void RushWaveWarnsSwitchesTheMusicAndAHeroArrives()
+	{
+		using (var play = Battle(4, "stageno=14", "alice_skillLv00=8"))
+		{
+			Assert.True(Until(() => play.Show().Contains("sprite offwith(Clone)")));
+			play.Run("wait 2.1");
+			Assert.Null(GameObject.Find("offwith(Clone)"));
+			Assert.Contains("bgm01", GameObject.Find("BGM").GetComponent<AudioSource>().played);
+			Assert.True(Until(() => play.Show().Contains("sprite heroarrive"), 13));
+			Assert.Contains("unit army06(Clone)", play.Show());
+		}
+		using (var play = Battle(4, "stageno=14", "alice_skillLv00=8", "hard=1"))
+		{
+			Assert.True(Until(() => GameObject.Find("offwith(Clone)") != null));
+			play.Run("wait 15");
+			Assert.DoesNotContain("army06", play.Show());
+		}
+	}
+
+	[Fact]
+	public void WallDefendersShootEnemiesInReach()
+	{
+		using (var play = Battle(4, "headLv01=1", "headLv02=1"))
+		{
+			string shown = play.Run("wait 1", "show");
+			Assert.Contains("unit defencer(Clone) x=578", shown);
+			Assert.Contains("unit defencer(Clone) x=320", shown);
+			Assert.True(Until(() => Mobs().Any(m => m.m_chp < m.m_mhp)));
+			Assert.Contains(Mobs(), m => m.m_mhp - m.m_chp == 4 && m.transform.position.x > 720);
+			Assert.True(Until(() => !play.Show().Contains("txtEnemyPer: 0%")));
+			Assert.DoesNotContain(Mobs(), m => m.transform.position.x < 520);
+			Assert.DoesNotContain("snd05", Played(play));
 		}
 	}
 }

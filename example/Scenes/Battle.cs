@@ -114,14 +114,18 @@ public static partial class Game
 		Animate(train, Clip("Heroskill04", 1, true), Clip("Heroskill04_1", 0.5f, false, "EndAnimation", 0.5f, 0));
 		train.AddComponent<GTrain>();
 
-		Prefab("defencer").AddComponent<SpriteRenderer>();
+		GameObject defencer = Prefab("defencer");
+		defencer.AddComponent<SpriteRenderer>();
+		defencer.AddComponent<GDefencer>();
 		for (int i = 0; i < 10; i++) Prefab(string.Format("army{0:00}", i), "Army").AddComponent<GEnemy>();
 		for (int i = 0; i < 14; i++) Prefab(string.Format("mob{0:00}", i), "Mob").AddComponent<GEnemy>();
-		foreach (string item in new[] { "dropitem_coin", "dropitem_bread" })
+		string[] items = { "dropitem_coin", "dropitem_bread" };
+		for (int i = 0; i < 2; i++)
 		{
-			GameObject g = Prefab(item);
+			GameObject g = Prefab(items[i]);
 			g.AddComponent<Collider>();
-			g.AddComponent<UISprite>().spriteName = item;
+			g.AddComponent<UISprite>().spriteName = items[i];
+			g.AddComponent<DropItem>().m_type = i;
 		}
 
 		// The weapon sets: the hero's clips under the names set_change_weapon builds.
