@@ -333,4 +333,20 @@ public class BattleTests
 			Assert.DoesNotContain("snd05", Played(play));
 		}
 	}
+
+	[Fact]
+	public void TheTutorialBattlePlaysStageOneAndLeadsToTheRoom()
+	{
+		using (var play = Battle(7))
+		{
+			Assert.NotNull(play.State<GameTutorial>());
+			Assert.Contains("label txtWave: 1", play.Show());
+			WaitFor(play, "button butClearNext");
+			Assert.Contains("label labelKillReward: 10", play.Show());
+			Assert.Contains("snd05", Played(play));
+			play.Run("click butClearNext");
+			Assert.Equal(2, NextScene());
+			Assert.Contains("stageno=1", File.ReadAllText(play.prefs));
+		}
+	}
 }
