@@ -217,7 +217,7 @@ public class GPlayer : GObject
 
     void Update()
     {
-        // Nothing updates after defeat, after the game state passes Game_Clear, or once game over
+        // Nothing updates after defeat, after the game state passes BGameClear, or once game over
         // is set.
         if (m_state == PlayerState.State_Down || GameRuns.m_state > GameRuns.GameState.BGameClear || m_gameover > 0)
 			return;
