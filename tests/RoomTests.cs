@@ -73,6 +73,9 @@ public class RoomTests
 			Assert.Contains("alice_weapon_buy0=100", Saved(play));
 			Assert.Contains("coin=0", Saved(play));
 			Assert.DoesNotContain("labelHero23", play.Show());
+
+			play.Run("click butExitUpgradePanel", "click butNextSelectArmy", "click onClickNextGoBattle", "wait 3.5");
+			Assert.Equal("Heroidle_1", GameObject.Find("Player").GetComponent<EasyMotion2D.SpriteAnimation>().playing);
 		}
 	}
 
