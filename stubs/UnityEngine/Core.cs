@@ -295,9 +295,6 @@ namespace UnityEngine
 			if (parent != null) parent.m_children.Add(this);
 		}
 
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int i) { return m_children[i]; }
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); }

@@ -47,7 +47,6 @@ namespace UnityEngine
 			loading = true;
 			errors.Clear();
 			Time.timeScale = 1;
-			Time.time = 0;
 			Input.touches = new Touch[0];
 			Input.keys.Clear();
 			Resources.m_assets.Clear();
@@ -132,7 +131,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.deltaTime = frameTime * Time.timeScale;
-			Time.time += Time.deltaTime;
 			foreach (Behaviour b in Running())
 				if (StillRunning(b)) Awake(b);
 			foreach (Behaviour b in Running())
@@ -164,7 +162,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1;
 		public static float deltaTime;
-		public static float time;
 		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
