@@ -33,12 +33,10 @@ public class BattleTests
 		return Host.loadedLevel;
 	}
 
-	/// <summary>Runs until the screen shows the text, then a little more: what a frame shows is
-	/// clicked after the next one starts it.</summary>
+	/// <summary>Runs until the screen shows the text.</summary>
 	static void WaitFor(Play play, string text)
 	{
 		Assert.True(Until(() => play.Show().Contains(text)));
-		play.Run("wait 0.1");
 	}
 
 	static T Field<T>(object o, string name)
@@ -292,7 +290,7 @@ public class BattleTests
 			play.Run("click dropitem_bread(Clone)");
 			Assert.True(int.Parse(GameObject.Find("labelBreadPoint").GetComponent<UILabel>().text) >= bread + 2);
 			Assert.True(Until(() => play.Show().Contains("label labelCollected: 11")));
-			play.Run("wait 0.1", "click butClearNext");
+			play.Run("click butClearNext");
 			NextScene();
 			Assert.Contains("coin=" + (100 + 11 + 4 * 3), File.ReadAllText(play.prefs));
 		}

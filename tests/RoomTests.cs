@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The room (scene 2), reached as the program reaches it: through AutoFade, whose fade end
-/// turns the room's buttons on. A wait lets the buttons of a panel just opened start.</summary>
+/// turns the room's buttons on.</summary>
 public class RoomTests
 {
 	static Play Room(params string[] saved)
@@ -46,7 +46,7 @@ public class RoomTests
 				new[] { "label labelHead01: 250", "label labelHead02: 1000", "label labelHead03: Available At Wave 7", "button butheaditem3" } };
 			for (int i = 0; i < 3; i++)
 			{
-				string shown = play.Run("click butShowUpgradePanel" + (i + 1), "wait 0.1", "show");
+				string shown = play.Run("click butShowUpgradePanel" + (i + 1), "show");
 				foreach (string line in panels[i]) Assert.Contains(line, shown);
 				Assert.DoesNotContain("button butBackRoom", shown);
 				shown = play.Run("click butExitUpgradePanel", "show");
@@ -61,7 +61,7 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=3", "coin=5050"))
 		{
-			string shown = play.Run("click butShowUpgradePanel1", "wait 0.1", "click butaliceitem0", "wait 0.1", "click butUpgradeOK", "show");
+			string shown = play.Run("click butShowUpgradePanel1", "click butaliceitem0", "click butUpgradeOK", "show");
 			Assert.Contains("label labelTotalGold: 5000", shown);
 			Assert.Contains("label labelHero00: Lv 2", shown);
 			Assert.Contains("label labelHero04: 450", shown);
@@ -69,7 +69,7 @@ public class RoomTests
 			Assert.Contains("alice_skillLv00=2", Saved(play));
 			Assert.Contains("satk=13", Saved(play));
 
-			play.Run("click butaliceitem7", "wait 0.1", "click butUpgradeOK");
+			play.Run("click butaliceitem7", "click butUpgradeOK");
 			Assert.Contains("alice_weapon_buy0=100", Saved(play));
 			Assert.Contains("coin=0", Saved(play));
 			Assert.DoesNotContain("labelHero23", play.Show());
@@ -84,8 +84,8 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=3", "coin=5000"))
 		{
-			play.Run("click butShowUpgradePanel2", "wait 0.1", "click butarmyitem1", "wait 0.1", "click butUpgradeOK", "click butExitUpgradePanel",
-				"click butShowUpgradePanel3", "wait 0.1", "click butheaditem0", "wait 0.1", "click butUpgradeOK");
+			play.Run("click butShowUpgradePanel2", "click butarmyitem1", "click butUpgradeOK", "click butExitUpgradePanel",
+				"click butShowUpgradePanel3", "click butheaditem0", "click butUpgradeOK");
 			Assert.Contains("armyLv01=2", Saved(play));
 			Assert.Contains("headLv00=2", Saved(play));
 			Assert.Contains("alice_skillLv00=1", Saved(play));
@@ -98,13 +98,13 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=3", "coin=10"))
 		{
-			string shown = play.Run("click butShowUpgradePanel1", "wait 0.1", "click butaliceitem0", "wait 0.1", "click butUpgradeOK", "show");
+			string shown = play.Run("click butShowUpgradePanel1", "click butaliceitem0", "click butUpgradeOK", "show");
 			Assert.Contains("Not enough money!", shown);
 			Assert.Contains("label labelTotalGold: 10", shown);
 			Assert.Contains("label labelHero00: Lv 1", shown);
 			Assert.Contains("button butUpgradeOK", shown);
 
-			shown = play.Run("click butUpgradeExit", "click butaliceitem4", "wait 0.1", "show");
+			shown = play.Run("click butUpgradeExit", "click butaliceitem4", "show");
 			Assert.Contains("label confirmTitle: Growing Cupcake", shown);
 			Assert.DoesNotContain("button butUpgradeOK", shown);
 		}
@@ -115,7 +115,7 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=7"))
 		{
-			play.Run("click butNotifyOK", "click butNextSelectArmy", "wait 0.1", "click butSelectArmy2", "click butSelectArmy3", "click butCurArmy0",
+			play.Run("click butNotifyOK", "click butNextSelectArmy", "click butSelectArmy2", "click butSelectArmy3", "click butCurArmy0",
 				"click butCurSkill0", "click butSelectSkill1");
 			Assert.Equal(new[] { 3, 4, 0, 0, 0 }, define._selected_army);
 			Assert.Equal(new[] { 3, 2 }, define._selected_skill);
@@ -135,7 +135,7 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=7", "armyLv04=1", "armyLv05=1"))
 		{
-			play.Run("click butNotifyOK", "click butNextSelectArmy", "wait 0.1");
+			play.Run("click butNotifyOK", "click butNextSelectArmy");
 			play.Run("click butSelectArmy1", "click butSelectArmy2", "click butSelectArmy3", "click butSelectArmy4", "click butSelectArmy5", "click butSelectSkill1");
 			Assert.Equal(new[] { 1, 2, 3, 4, 5 }, define._selected_army);
 			Assert.Equal(new[] { 1, 3 }, define._selected_skill);
@@ -154,7 +154,7 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=3"))
 		{
-			play.Run("click butNextSelectArmy", "wait 0.1", "click butSelectArmy1", "click onClickNextGoBattle");
+			play.Run("click butNextSelectArmy", "click butSelectArmy1", "click onClickNextGoBattle");
 			Assert.True(AutoFade.Instance.m_didCheckLoading);
 			Assert.Contains("selected_army01=2", Saved(play));
 			Assert.Contains("scene 4 loaded", play.Run("wait 2"));
@@ -166,18 +166,18 @@ public class RoomTests
 	{
 		using (var play = Room("stageno=3", "coin=100"))
 		{
-			Assert.Contains("button butCash0", play.Run("click butBuyCoin", "wait 0.1", "show"));
+			Assert.Contains("button butCash0", play.Run("click butBuyCoin", "show"));
 			string shown = play.Run("click butCash0", "show");
 			Assert.DoesNotContain("butCash0", shown);
 			Assert.Contains("label labelTotalGold: 100", shown);
 
 			AndroidPurchases.SetPaidForTest(true);
-			shown = play.Run("click butBuyCoin", "wait 0.1", "click butCash2", "show");
+			shown = play.Run("click butBuyCoin", "click butCash2", "show");
 			Assert.Contains("label labelTotalGold: 80100", shown);
 			Assert.Contains("coin=80100", Saved(play));
 			Assert.False(define.debug);
 
-			Assert.DoesNotContain("butCash0", play.Run("click butBuyCoin", "wait 0.1", "click butExitCash", "show"));
+			Assert.DoesNotContain("butCash0", play.Run("click butBuyCoin", "click butExitCash", "show"));
 		}
 	}
 
