@@ -97,9 +97,4 @@ public static partial class Game
 		button.target.spriteName = button.normalSprite = sprite;
 		return button;
 	}
-
-	/// <summary>The room's assets.</summary>
-	static void RoomAssets()
-	{
-	}
 }

@@ -41,11 +41,4 @@ public static partial class Game
 	{
 		return Panel("Panel", Obj("UI Root", null, "MainUI"));
 	}
-
-	static AudioSource Music(string name)
-	{
-		AudioSource bgm = Add<AudioSource>("BGM");
-		bgm.clip = new AudioClip { name = name };
-		return bgm;
-	}
 }

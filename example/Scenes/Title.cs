@@ -17,8 +17,7 @@ public static partial class Game
 	{
 		GameTitle title = State<GameTitle>("GameTitle");
 		title.m_snd = Sounds("title", 1);
-		title.m_bgm = Add<AudioSource>("BGM");
-		title.m_bgm.clip = new AudioClip { name = "title_bgm" };
+		title.m_bgm = Music("title_bgm");
 		GameObject root = Obj("UI Root", null, "MainUI");
 		title.m_txtAlice = Sprite("txtAlice", root, "title_alice");
 		title.m_txtDefence = Sprite("txtDefence", root, "title_defence");
