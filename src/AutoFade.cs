@@ -17,6 +17,7 @@ public class AutoFade : MonoBehaviour {
   private float m_alpha;
   private float m_fadeOutTime;
   private float m_fadeInTime;
+  private float m_lastTime;
   private Color m_color;
 
   public static AutoFade Instance {
@@ -43,6 +44,7 @@ public class AutoFade : MonoBehaviour {
     m_color = color;
     m_alpha = 0;
     m_step = 1;
+    m_lastTime = Time.realtimeSinceStartup;
   }
 
   public void start_loading() {
@@ -54,8 +56,11 @@ public class AutoFade : MonoBehaviour {
   }
 
   void Update() {
+    // Real time: the fade runs on while an alert holds Time.timeScale at 0.
+    float step = Time.realtimeSinceStartup - m_lastTime;
+    m_lastTime = Time.realtimeSinceStartup;
     if(m_step == 1) {
-      m_alpha += Time.deltaTime / m_fadeOutTime;
+      m_alpha += step / m_fadeOutTime;
       if(m_alpha >= 1) {
         // The level loads at the end of this frame; the fade-in starts on the next one.
         m_alpha = 1;
@@ -63,7 +68,7 @@ public class AutoFade : MonoBehaviour {
         Application.LoadLevel(m_level);
       }
     } else if(m_step == 2) {
-      m_alpha -= Time.deltaTime / m_fadeInTime;
+      m_alpha -= step / m_fadeInTime;
       if(m_alpha <= 0) {
         m_alpha = 0;
         m_step = 0;

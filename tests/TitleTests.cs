@@ -28,7 +28,7 @@ public class TitleTests
 			play.Run("wait 7");
 			Assert.Contains("sprite txtAlice: title_alice (alpha", play.Show());
 			Assert.Contains("cannot click butPlay", play.Run("click butTouchScreen", "click butPlay"));
-			play.Run("wait 5");
+			play.Run("wait 5.2");
 			Assert.Contains("sprite pressanykey: pressanykey\n", play.Show() + "\n");
 			play.Run("wait 0.5");
 			Assert.DoesNotContain("pressanykey", play.Show());
@@ -110,7 +110,7 @@ public class TitleTests
 	[Fact]
 	public void QuitAlertFreezesTheMenuUntilAnswered()
 	{
-		using (var play = new Play())
+		using (var play = new Play("prologue=1", "stageno=3"))
 		{
 			ToMenu(play);
 			play.Run("key Escape");
@@ -119,6 +119,11 @@ public class TitleTests
 			Assert.Contains("cannot click butPlay", play.Run("click butPlay"));
 			play.Run("click butAlertNO");
 			Assert.Equal(1, Time.timeScale);
+			Assert.DoesNotContain("strComment", play.Show());
+			// Escape during the fade to the room: the alert waits for the fade, which runs on real time.
+			play.Run("click butPlay", "wait 0.5", "key Escape", "click butAlertNO");
+			Assert.Contains("label strComment: Are you sure quit?", play.Show());
+			Assert.Contains("scene 2 loaded", play.Run("wait 3"));
 			Assert.DoesNotContain("strComment", play.Show());
 			play.Run("key Escape");
 			Assert.Contains("quit", play.Run("click butAlertYES"));

@@ -131,6 +131,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.deltaTime = frameTime * Time.timeScale;
+			Time.realtimeSinceStartup += frameTime;
 			foreach (Behaviour b in Running())
 				if (StillRunning(b)) Awake(b);
 			foreach (Behaviour b in Running())
@@ -162,6 +163,7 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1;
 		public static float deltaTime;
+		public static float realtimeSinceStartup;
 		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
