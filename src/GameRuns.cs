@@ -577,7 +577,7 @@ public class GameRuns : GameBasic {
 		m_offwith	= null;
 		m_bgm.Stop();
 		m_bgm.clip	= m_bgmclip[1];
-		m_bgm.Play();
+		define.Instance.PlayBGM(m_bgm);
 	}
 	#endregion
 	

@@ -305,13 +305,17 @@ public class BattleTests
 			play.Run("wait 2.1");
 			Assert.Null(GameObject.Find("offwith(Clone)"));
 			Assert.Contains("bgm01", GameObject.Find("BGM").GetComponent<AudioSource>().played);
+			Assert.True(GameObject.Find("BGM").GetComponent<AudioSource>().isPlaying);
 			Assert.True(Until(() => play.Show().Contains("sprite heroarrive"), 13));
 			Assert.Contains("unit army06(Clone)", play.Show());
 		}
-		using (var play = Battle(4, "stageno=14", "alice_skillLv00=8", "hard=1"))
+		using (var play = Battle(4, "stageno=14", "alice_skillLv00=8", "hard=1", "enablemusic=0"))
 		{
 			Assert.True(Until(() => GameObject.Find("offwith(Clone)") != null));
 			play.Run("wait 15");
+			AudioSource music = GameObject.Find("BGM").GetComponent<AudioSource>();
+			Assert.Equal("bgm01", music.clip.name);
+			Assert.False(music.isPlaying);
 			Assert.DoesNotContain("army06", play.Show());
 		}
 	}
