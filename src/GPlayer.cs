@@ -428,9 +428,8 @@ public class GPlayer : GObject
                 // does not count as a move command.
                 foreach (GameObject obj in GameRuns.m_touchexception)
                 {
-                    // The ray always uses the first touch, so on a mouse-only frame with no
-                    // touches this indexing has no touch to read.
-                    Ray ray = UICamera.currentCamera.ScreenPointToRay(Input.touches[0].position);
+                    // The ray uses the first touch, or the mouse on a frame with no touches.
+                    Ray ray = UICamera.currentCamera.ScreenPointToRay(Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition);
                     RaycastHit hit;
                     if (obj.collider.Raycast(ray, out hit, 1000.0f))
                     {
@@ -609,11 +608,9 @@ public class GPlayer : GObject
         if (m_chp <= 0 || m_gameover > 0)
             return;
 		
-        // Damage is divided by an integer cast of (150 + (level-1)*10)/100, so level 1 gives 1.5
-        // truncated to 1 and the division only starts to reduce damage once the result reaches 2
-        // (level 6 gives 200/100 = 2).
+        // During the power-up damage is divided by (150 + (level-1)*10)/100: 1.5 at level 1.
         if (m_timer_cake > 0.0f && define._alice_skillLv[4]>0)
-            p /= (int)((MOVESPEED + (define._alice_skillLv[4] - 1) * 10.0f) / 100.0f);
+            p = (int)(p / ((150.0f + (define._alice_skillLv[4] - 1) * 10.0f) / 100.0f));
         m_chp -= p;
 		if(m_chp<=0) {
 			// The survival chance is used only while m_unrivaltimer is exactly zero; a lethal hit

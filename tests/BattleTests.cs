@@ -81,6 +81,13 @@ public class BattleTests
 			Assert.True(x > 400);
 			play.Run("wait 0.5", "touch 10 160 1");
 			Assert.True(hero.position.x < x - 100);
+			// The mouse held on a button, with no touch, stops the hero as a touch there does.
+			x = hero.position.x;
+			Input.mousePosition = new Vector3(50, 50, 0);
+			Input.mouseHeld = true;
+			Host.Frame();
+			Input.mouseHeld = false;
+			Assert.Equal(x, hero.position.x);
 			play.Run("wait 0.5");
 			Assert.True(hero.localScale.x < 0);
 

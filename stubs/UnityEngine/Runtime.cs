@@ -49,6 +49,7 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Input.touches = new Touch[0];
 			Input.keys.Clear();
+			Input.mouseHeld = false;
 			Resources.m_assets.Clear();
 		}
 
@@ -179,9 +180,12 @@ namespace UnityEngine
 	{
 		public static Touch[] touches = new Touch[0];
 		public static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		/// <summary>The left button, held where mousePosition says.</summary>
+		public static bool mouseHeld;
+		public static Vector3 mousePosition;
 		public static int touchCount { get { return touches.Length; } }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 	}
 
 	public static class Screen
