@@ -389,7 +389,7 @@ public class GameRuns : GameBasic {
 		{
 			_Mob	mob			= new _Mob();
 			mob.idx				= int.Parse(grid[0,i]);
-			mob.name			= grid[1,0];
+			mob.name			= grid[1,i];
 			mob.movespeed		= int.Parse(grid[2,i]);
 			mob.range			= int.Parse(grid[3,i]);
 			mob.delaytime		= float.Parse(grid[4,i]);
@@ -417,7 +417,7 @@ public class GameRuns : GameBasic {
 		{
 			_Mob	mob			= new _Mob();
 			mob.idx				= int.Parse(grid[0,i]);
-			mob.name			= grid[1,0];
+			mob.name			= grid[1,i];
 			mob.movespeed		= int.Parse(grid[2,i]);
 			mob.range			= int.Parse(grid[3,i]);
 			mob.delaytime		= float.Parse(grid[4,i]);
@@ -744,14 +744,14 @@ public class GameRuns : GameBasic {
 			}
 
 			// The stage clears only after all waves and rushes are used up, no mobs remain, and a
-			// further 3s have passed.
+			// further 3s have passed, while the hero and the headquarters still stand.
 			if(m_regen.arrays.Count == 0 && m_rushno.Count == 0)
 			{
 				GameObject[] mobs	= GameObject.FindGameObjectsWithTag("Mob");
 				if(mobs.Length == 0)
 				{
 					m_clearwaittimer	+= Time.smoothDeltaTime;
-					if(m_clearwaittimer > 3f)
+					if(m_clearwaittimer > 3f && GPlayer.m_gameover == 0 && m_player.GetComponent<GPlayer>().m_chp > 0)
 					{
 						m_bgm.Pause();
 						set_gameclear();
@@ -1160,6 +1160,7 @@ public class GameRuns : GameBasic {
 		NGUITools.SetActive(m_gageSlider[ m_breadLv ].gameObject, true);
 		
 		NGUITools.SetActive(m_upgradebread.gameObject, false);
+		NGUITools.SetActive(m_butUpgradeBread.gameObject, false);
 		
 		for(int i=0; i<5; i++)
 		{

@@ -143,6 +143,21 @@ public class BattleTests
 			Assert.Contains("coin=110", File.ReadAllText(play.prefs));
 			Assert.Contains("stageno=1", File.ReadAllText(play.prefs));
 		}
+		// A hero who falls before the last enemy does: the stage is lost, not cleared.
+		using (var play = Battle(4))
+		{
+			Assert.True(Until(() => Field<_Regen>(play.State<GameRuns>(), "m_regen").arrays.Count == 0));
+			Hero().gameObject.SendMessage("set_damage", 1000);
+			play.Run("wait 1.1");
+			Hero().gameObject.SendMessage("set_damage", 1000);
+			foreach (GEnemy e in Mobs()) e.gameObject.SendMessage("set_damage", 1000);
+			string shown = play.Run("wait 6", "show");
+			Assert.Contains("label labelFailedCollected: 0", shown);
+			Assert.DoesNotContain("successtext", shown);
+			play.Run("click butClearNext");
+			Assert.Equal(2, NextScene());
+			Assert.Contains("stageno=0", File.ReadAllText(play.prefs));
+		}
 	}
 
 	[Fact]
