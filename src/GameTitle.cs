@@ -96,9 +96,10 @@ public class GameTitle : GameBasic {
 
 		define.Instance.PlayWave(audio,m_snd[0]);
 
-		// Only a save with no stage cleared and hard mode off counts as a new game: progress is
-		// wiped and scene 6 plays the intro before play; any other save goes straight to scene 2.
-		if(define._stageno == 0 && define._hard == 0) {
+		// Only a save with no stage cleared, the prologue not yet seen and hard mode off counts as
+		// a new game: progress is wiped and scene 6 plays the intro before play; any other save
+		// goes straight to scene 2.
+		if(define._stageno == 0 && define._prologue == 0 && define._hard == 0) {
 			reset_gameinfo();
 			AutoFade.LoadLevel(6,1.5f,1.5f,Color.black);
 		}

@@ -47,12 +47,13 @@ public class TitleTests
 			Assert.Equal(0, define._coin);
 			Assert.Contains("armyLv03=0", File.ReadAllText(play.prefs));
 		}
-		using (var play = new Play("stageno=3", "coin=500"))
-		{
-			ToMenu(play);
-			Assert.Contains("scene 2 loaded", play.Run("click butPlay", "wait 2"));
-			Assert.Equal(500, define._coin);
-		}
+		foreach (string saved in new[] { "stageno=3", "prologue=1" })
+			using (var play = new Play(saved, "coin=500"))
+			{
+				ToMenu(play);
+				Assert.Contains("scene 2 loaded", play.Run("click butPlay", "wait 2"));
+				Assert.Equal(500, define._coin);
+			}
 	}
 
 	[Fact]
