@@ -907,8 +907,8 @@ public class GameRoom : GameBasic
 			ngatk = get_pointtype2(90, 1.3f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 7) {
 			price = get_price(4200, 600, cLv, 10);
-			ghp = get_pointtype2(35, 1.3f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(35, 1.3f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(35, 1.27f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(35, 1.27f, cLv + 1, 1.1f, 10);
 			gatk = get_pointtype2(2350, 1.27f, cLv, 1.1f, 10);
 			ngatk = get_pointtype2(2350, 1.27f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 8) {

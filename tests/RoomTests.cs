@@ -54,6 +54,13 @@ public class RoomTests
 				Assert.Contains("button butBackRoom", shown);
 			}
 		}
+		// The upgrade window shows a unit's values as its list does.
+		using (var play = Room("stageno=24", "armyLv07=2"))
+		{
+			string shown = play.Run("click butShowUpgradePanel2", "click butarmyitem7", "show");
+			Assert.Contains("label labelArmy29: 44", shown);
+			Assert.Contains("label confirmBefore0: 44", shown);
+		}
 	}
 
 	[Fact]
