@@ -461,8 +461,8 @@ public class GameRoom : GameBasic
 		int[] armylock = {0, 3, 5, 6, 9, 14, 16, 20, 23, 32};
 		int[] price = { 50, 100, 220, 480, 0, 1250, 1980, 4200, 3700, 5300 };
 		int[] price2 = { 300, 350, 400, 450, 0, 500, 600, 600, 550, 600 };
-		int[] hp = { 4, 5, 15, 8, 0, 9, 30, 35, 160, 270 };
-		int[] atk = { 35, 98, 46, 40, 35, 540, 90, 2350, 450, 1897 };
+		int[] atk = { 4, 5, 15, 8, 0, 9, 30, 35, 160, 270 };
+		int[] hp = { 35, 98, 46, 40, 35, 540, 90, 2350, 450, 1897 };
 		float[] power = { 1.4f, 1.4f, 1.4f, 1.35f, 0f, 1.3f, 1.3f, 1.27f, 1.2f, 1.1f };
 		
 		for(int i=0; i<define._armyLv.Length; i++) {
@@ -490,8 +490,8 @@ public class GameRoom : GameBasic
 					m_labelarmy[i*4+3].text = string.Format("{0}", get_price(price[i], price2[i], n, 10));	// price
 				}
 				m_sprarmy[i*4].spriteName = string.Format("army{0:00}_2", i + 1);	// image
-				m_labelarmy[i*4+1].text = string.Format("{0}", get_pointtype2(hp[i], power[i], n, 1.1f, 10));	// hp
-				m_labelarmy[i*4+2].text = string.Format("{0}", get_pointtype2(atk[i], power[i], n, 1.1f, 10));	// attack
+				m_labelarmy[i*4+1].text = string.Format("{0}", get_pointtype2(atk[i], power[i], n, 1.1f, 10));	// attack
+				m_labelarmy[i*4+2].text = string.Format("{0}", get_pointtype2(hp[i], power[i], n, 1.1f, 10));	// hp
 			}
 		}
 	}
@@ -864,72 +864,72 @@ public class GameRoom : GameBasic
 			paneltype = 4;
 		if(m_sbsel == 0) {
 			price = get_price(50, 300, cLv, 10);
-			ghp = get_pointtype2(4, 1.4f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(4, 1.4f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(35, 1.4f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(35, 1.4f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(4, 1.4f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(4, 1.4f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(35, 1.4f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(35, 1.4f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 1) {
 			price = get_price(100, 350, cLv, 10);
-			ghp = get_pointtype2(5, 1.4f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(5, 1.4f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(98, 1.4f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(98, 1.4f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(5, 1.4f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(5, 1.4f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(98, 1.4f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(98, 1.4f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 2) {
 			price = get_price(220, 400, cLv, 10);
-			ghp = get_pointtype2(15, 1.4f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(15, 1.4f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(46, 1.4f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(46, 1.4f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(15, 1.4f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(15, 1.4f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(46, 1.4f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(46, 1.4f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 3) {
 			cLv = define._armyLv[3];
 			price = get_price(480, 450, cLv, 10);
-			ghp = get_pointtype2(8, 1.35f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(8, 1.35f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(40, 1.35f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(40, 1.35f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(8, 1.35f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(8, 1.35f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(40, 1.35f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(40, 1.35f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 4) {// fire boom
 			paneltype = 4;
 		} else if(m_sbsel == 5) {
 			price = get_price(1250, 500, cLv, 10);
-			ghp = get_pointtype2(9, 1.3f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(9, 1.3f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(540, 1.3f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(540, 1.3f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(9, 1.3f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(9, 1.3f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(540, 1.3f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(540, 1.3f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 6) {
 			if(cLv < (define._hard == 0 ? 10 : 20))
 				paneltype = 3;
 			else
 				paneltype = 4;
 			price = get_price(1980, 600, cLv, 10);
-			ghp = get_pointtype2(30, 1.3f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(30, 1.3f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(90, 1.3f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(90, 1.3f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(30, 1.3f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(30, 1.3f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(90, 1.3f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(90, 1.3f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 7) {
 			price = get_price(4200, 600, cLv, 10);
-			ghp = get_pointtype2(35, 1.27f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(35, 1.27f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(2350, 1.27f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(2350, 1.27f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(35, 1.27f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(35, 1.27f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(2350, 1.27f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(2350, 1.27f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 8) {
 			price = get_price(3700, 550, cLv, 10);
-			ghp = get_pointtype2(160, 1.2f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(160, 1.2f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(450, 1.2f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(450, 1.2f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(160, 1.2f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(160, 1.2f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(450, 1.2f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(450, 1.2f, cLv + 1, 1.1f, 10);
 		} else if(m_sbsel == 9) {
 			price = get_price(5300, 600, cLv, 10);
-			ghp = get_pointtype2(270, 1.1f, cLv, 1.1f, 10);
-			nghp = get_pointtype2(270, 1.1f, cLv + 1, 1.1f, 10);
-			gatk = get_pointtype2(1897, 1.1f, cLv, 1.1f, 10);
-			ngatk = get_pointtype2(1897, 1.1f, cLv + 1, 1.1f, 10);
+			gatk = get_pointtype2(270, 1.1f, cLv, 1.1f, 10);
+			ngatk = get_pointtype2(270, 1.1f, cLv + 1, 1.1f, 10);
+			ghp = get_pointtype2(1897, 1.1f, cLv, 1.1f, 10);
+			nghp = get_pointtype2(1897, 1.1f, cLv + 1, 1.1f, 10);
 		}
 		
 		define.Instance.set_collider(m_panel[2].gameObject, false);
 		define.Instance.set_collider(m_panel[6].gameObject, false);
 		define.Instance.set_active_collider(m_panel[5].gameObject, true);
-		set_upgradeconfirm_panel(paneltype, string.Format("army{0:00}_", m_sbsel + 1) + (cLv > 0 ? 2 : 1), m_romtitle[1, m_sbsel], m_romcontents[1, m_sbsel], gatk, ghp,
-			ngatk, nghp, cLv, cLv + 1, price, cGunAtk, nGunAtk);
+		set_upgradeconfirm_panel(paneltype, string.Format("army{0:00}_", m_sbsel + 1) + (cLv > 0 ? 2 : 1), m_romtitle[1, m_sbsel], m_romcontents[1, m_sbsel], ghp, gatk,
+			nghp, ngatk, cLv, cLv + 1, price, cGunAtk, nGunAtk);
 	}	
 	
 	void onClickHeadUpgrade(string type) 
