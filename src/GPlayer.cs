@@ -700,7 +700,7 @@ public class GPlayer : GObject
 	}
 	
 	void StartAttack(SpriteAnimationEvent evt) {
-		int atktype=(int)evt.intParameter;
+		int atktype=evt.intParameter;
 		int atk=0;
 		if(atktype==0)
 			atk=GameRoom.get_pointtype2(5, 1.4f, define._alice_skillLv[0], 1.1f, 10);
@@ -811,7 +811,7 @@ public class GPlayer : GObject
 	}
 	
 	void StartSkill(SpriteAnimationEvent evt) {
-		int skillidx=(int)evt.intParameter;
+		int skillidx=evt.intParameter;
 		if(skillidx==0)
 		{
 			play_wave(43);

@@ -447,7 +447,7 @@ public class GameRuns : GameBasic {
 			char[] separator 	=	new char[]{'_'};
 			// Column 1 lists mobs as code=count pairs joined by underscores. For example,
 			// "3=2_5=1" expands to [3,3,5], one entry per mob to spawn.
-			string[] data   	=	((string)grid[1,i]).Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] data   	=	grid[1,i].Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
 			
 			int length 			= 	data.GetLength(0);
 			
@@ -459,7 +459,7 @@ public class GameRuns : GameBasic {
 				
 				for( int di = 0; di < length; di++ )
 				{			
-					string[] dataM   	=	((string)data[di]).Split(separatorM, System.StringSplitOptions.RemoveEmptyEntries);
+					string[] dataM   	=	data[di].Split(separatorM, System.StringSplitOptions.RemoveEmptyEntries);
 					
 					int mobcode			=	int.Parse(dataM[0]);
 					int mobcount		=	int.Parse(dataM[1]);
@@ -468,14 +468,14 @@ public class GameRuns : GameBasic {
 				}
 				
 				// The stage number in the table is 1-based; idx is stored 0-based.
-				reg.idx					= int.Parse((string)grid[0,i])-1;
-				reg.boss				= int.Parse((string)grid[2,i]);
-				reg.chpup				= float.Parse((string)grid[3,i]);
-				reg.atkup				= float.Parse((string)grid[4,i]);
-				reg.rushno[0]			= int.Parse((string)grid[5,i]);
-				reg.rushno[1]			= int.Parse((string)grid[6,i]);
-				reg.rushno[2]			= int.Parse((string)grid[7,i]);
-				reg.time				= float.Parse((string)grid[8,i]);
+				reg.idx					= int.Parse(grid[0,i])-1;
+				reg.boss				= int.Parse(grid[2,i]);
+				reg.chpup				= float.Parse(grid[3,i]);
+				reg.atkup				= float.Parse(grid[4,i]);
+				reg.rushno[0]			= int.Parse(grid[5,i]);
+				reg.rushno[1]			= int.Parse(grid[6,i]);
+				reg.rushno[2]			= int.Parse(grid[7,i]);
+				reg.time				= float.Parse(grid[8,i]);
 				reg.totalcount			= reg.arrays.Count;
 				regens.Add(reg);
 				separator				= null;
@@ -680,7 +680,7 @@ public class GameRuns : GameBasic {
 					// The boss joins once fewer than 70% of the wave's mobs remain to spawn. For
 					// example, with 20 total it appears after the seventh spawn. Zeroing boss
 					// makes this happen only once.
-					if(m_regen.arrays.Count < (int)((float)m_regen.totalcount*0.7f) && m_regen.boss > 0)
+					if(m_regen.arrays.Count < (int)(m_regen.totalcount*0.7f) && m_regen.boss > 0)
 					{
 						create_enemy( m_regen.boss );
 						m_regen.boss			= 0;
@@ -698,7 +698,7 @@ public class GameRuns : GameBasic {
 				if(m_regen.arrays.Count < 1 && m_rushno.Count > 0)
 				{
 					GameObject[]	mobs	= GameObject.FindGameObjectsWithTag("Mob");
-					if(mobs.Length < (int)((float)m_regen.totalcount*0.3f))
+					if(mobs.Length < (int)(m_regen.totalcount*0.3f))
 					{
 						// add new regen
 						m_regen				= null;
@@ -907,8 +907,8 @@ public class GameRuns : GameBasic {
 			// by two.
 			enemy.create_enemy(kind, m_enemycount++, new Vector2(xpos, yposs[UnityEngine.Random.Range(0, 3)]));
 			// Base table stats are scaled by the current wave's multipliers and truncated to int.
-			enemy.m_atk				= (int)((float)m_mobs[kind].atk * m_regen.atkup);
-			enemy.m_chp				= enemy.m_mhp = (int)((float)m_mobs[kind].hp * m_regen.chpup);
+			enemy.m_atk				= (int)(m_mobs[kind].atk * m_regen.atkup);
+			enemy.m_chp				= enemy.m_mhp = (int)(m_mobs[kind].hp * m_regen.chpup);
 			enemy.m_speed			= m_mobs[kind].movespeed;
 			enemy.m_blowed			= m_mobs[kind].blowed;
 			enemy.m_blowatk			= m_mobs[kind].blowatk;
