@@ -45,7 +45,7 @@ public class GPlayer : GObject
 	private float m_timer_idle;
 	private float m_timer_shake;
 	private float m_originscale;
-    private float m_timer_mining=0f;
+    private float m_timer_shrink=0f;
     private float m_bloodtimer=0f;
     private float m_timer_autoheal;
     private float m_unrivaltimer=0f;
@@ -225,9 +225,9 @@ public class GPlayer : GObject
 		// then starts the 15 second power-up with the hero left at the last of those eight scales.
 		if(m_isGrowing) {
 			// The sign of local scale x carries facing, so it is kept while the magnitude changes.
-			float accel=transform.localScale.x<0?-1.0f:1.0f;
+			float facing=transform.localScale.x<0?-1.0f:1.0f;
 			float s=_scale[_scindex];
-			set_scale(s*accel, s);
+			set_scale(s*facing, s);
 			_sctimer+=Time.smoothDeltaTime;
 			if(_sctimer>0.1f) {
 				// Only eight of the nine entries are stepped through; the ninth is the start scale
@@ -298,13 +298,13 @@ public class GPlayer : GObject
         {
             m_timer_attack[1] += Time.smoothDeltaTime;
             if (m_timer_attack[1] >= TIMECHECK)
-                m_timer_attack[1] = 1.0f;
+                m_timer_attack[1] = TIMECHECK;
         }
         if (m_state < PlayerState.State_FarAttack)
         {
             m_timer_attack[0] += Time.smoothDeltaTime;
             if (m_timer_attack[0] >= TIMECHECK)
-                m_timer_attack[0] = 1.0f;
+                m_timer_attack[0] = TIMECHECK;
         }
         // When the power-up ends, a one second shrink runs that lerps from the original scale
         // toward _scale[8] as the timer falls from 1 to 0, ending at the original scale.
@@ -313,18 +313,18 @@ public class GPlayer : GObject
             m_timer_cake -= Time.smoothDeltaTime;
             if (m_timer_cake <= 0)
             {
-                m_timer_mining = 1.0f;
+                m_timer_shrink = 1.0f;
                 m_timer_cake = 0.0f;
             }
         }
-        if (m_timer_mining > 0)
+        if (m_timer_shrink > 0)
         {
-            m_timer_mining -= Time.smoothDeltaTime;
-            if (m_timer_mining <= 0)
-                m_timer_mining = 0;
-            float accel = transform.localScale.x < 0 ? -1.0f : 1.0f;
-            float s = Mathf.Lerp(m_originscale, _scale[8], m_timer_mining);
-            set_scale(s*accel, s);
+            m_timer_shrink -= Time.smoothDeltaTime;
+            if (m_timer_shrink <= 0)
+                m_timer_shrink = 0;
+            float facing = transform.localScale.x < 0 ? -1.0f : 1.0f;
+            float s = Mathf.Lerp(m_originscale, _scale[8], m_timer_shrink);
+            set_scale(s*facing, s);
         }
     }
 
@@ -373,7 +373,7 @@ public class GPlayer : GObject
                 alpha = 0.8f;
             m_bloodscreen.alpha = alpha;
         }
-        if (m_successtext.gameObject.active && m_successtext.gameObject.active && m_successtext.alpha < 1.0f)
+        if (m_successtext.gameObject.active && m_successtext.alpha < 1.0f)
         {
             // The victory screen fades in over 2 seconds before the clear window is requested.
             m_successtext.alpha += Time.smoothDeltaTime * 0.5f;
@@ -693,10 +693,8 @@ public class GPlayer : GObject
 	
 	int get_increase_cake(int pointbase, int baseatk)
 	{
-		int atk=baseatk;
 		// With pointbase 150, skill level 1 multiplies by 1.5 and each later level adds 0.1.
-		atk=(int)(atk*((pointbase+(define._alice_skillLv[4]-1)*10.0f)/100.0f));
-		return atk;
+		return (int)(baseatk*((pointbase+(define._alice_skillLv[4]-1)*10.0f)/100.0f));
 	}
 	
 	void StartAttack(SpriteAnimationEvent evt) {
