@@ -67,13 +67,13 @@ public class GTrain : GObject {
           // reduced below.
           m_atk -= mob.m_chp;
 
-          int dlv = mob.m_chp;
+          int damage = mob.m_chp;
           // Kinds 8 to 12 take a third of their hp; with integer division, a 100 hp mob takes 33.
           if(mob.m_kind == 8 || mob.m_kind == 9 || mob.m_kind == 10 || mob.m_kind == 11 || mob.m_kind == 12) {
-            dlv /= 3;
+            damage /= 3;
           }
 
-          item.SendMessage("set_damage", dlv, SendMessageOptions.DontRequireReceiver);
+          item.SendMessage("set_damage", damage, SendMessageOptions.DontRequireReceiver);
 
           Vector3 pos = item.transform.position;
 

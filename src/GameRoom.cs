@@ -167,8 +167,8 @@ public class GameRoom : GameBasic
 			p.w *= define.ratioy;
 			d.clipRange = p;
 			if(define.ratioy > 1f) {
-				Vector3 ppp = d.transform.localPosition;
-				d.transform.localPosition = new Vector3(ppp.x, ppp.y * define.ratioy, ppp.z);
+				Vector3 pos = d.transform.localPosition;
+				d.transform.localPosition = new Vector3(pos.x, pos.y * define.ratioy, pos.z);
 			}
 		}
 		foreach(GameObject g in m_scrollGrids)

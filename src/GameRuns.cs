@@ -256,10 +256,10 @@ public class GameRuns : GameBasic {
 				string spr2 = string.Format("army{0:00}_3", define._selected_army[i]);
 				define.Instance.set_image_NGUIImageButton(m_butCreateArmys[i], spr1, spr2);
 	
-				UISprite 			spr11			= m_sliderArmys[i].GetComponentInChildren<UISprite>();
-				spr11.spriteName	= string.Format("army{0:00}_1", define._selected_army[i]);
-				UIFilledSprite		spr22			= m_sliderArmys[i].GetComponentInChildren<UIFilledSprite>();
-				spr22.spriteName	= spr1;
+				UISprite 			back			= m_sliderArmys[i].GetComponentInChildren<UISprite>();
+				back.spriteName	= string.Format("army{0:00}_1", define._selected_army[i]);
+				UIFilledSprite		fore			= m_sliderArmys[i].GetComponentInChildren<UIFilledSprite>();
+				fore.spriteName	= spr1;
 			}
 			else
 			{
@@ -619,8 +619,7 @@ public class GameRuns : GameBasic {
 						// passes full.
 						m_timerCreateArmys[0,i]				= m_timerCreateArmys[1,i];
 					}
-					float n									= m_timerCreateArmys[0,i] / m_timerCreateArmys[1,i];
-					m_sliderArmys[i].sliderValue			= n;
+					m_sliderArmys[i].sliderValue			= m_timerCreateArmys[0,i] / m_timerCreateArmys[1,i];
 				}
 			}
 			
@@ -635,8 +634,7 @@ public class GameRuns : GameBasic {
 				m_labelBreadPoint.text		= string.Format("{0}", m_cPointBread);
 			}
 			
-			float		value				    = (float)m_cPointBread/(float)m_maxPointBread;
-			m_gageSlider[ m_breadLv ].sliderValue	= value;
+			m_gageSlider[ m_breadLv ].sliderValue	= (float)m_cPointBread/(float)m_maxPointBread;
 			
 			// These flags are refreshed every frame by searching for live clones. They enforce
 			// that only one of army types 4, 6, 7 or 9 is on the field at a time.
@@ -703,11 +701,11 @@ public class GameRuns : GameBasic {
 						// add new regen
 						m_regen				= null;
 						m_regen				= new _Regen();
-						int ruseno			= m_rushno[0]-1;
+						int rushidx			= m_rushno[0]-1;
 						m_rushno.RemoveAt(0);
 						// copy_regen appends into a fresh _Regen, so the shared table rows are
 						// never drained.
-						copy_regen(m_regens[ ruseno ], m_regen);
+						copy_regen(m_regens[ rushidx ], m_regen);
 						
 						Vector3		pos 	= GPlayer.m_cameraLayer01.ScreenToWorldPoint( new Vector3(Screen.width/2, Screen.height/2, 0) );
 						m_offwith			= (GameObject)Instantiate( Resources.Load("prefabs/offwith"), new Vector3(pos.x, pos.y-15, 0), Quaternion.identity );

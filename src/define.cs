@@ -292,8 +292,6 @@ public class define  {
 	{
 		// TrimStart strips any leading characters found in token, not the token as a prefix;
 		// "armyLv03" with "armyLv" gives 3. Leftover non-digits make int.Parse throw.
-		string str1 = str.TrimStart( token.ToCharArray() );
-		int value = int.Parse( str1 );
-		return value;
+		return int.Parse( str.TrimStart( token.ToCharArray() ) );
 	}
 }
