@@ -276,7 +276,7 @@ public class GameRoom : GameBasic
 		return price[Lv];
 	}
 	
-	int get_priceobn(int Lv) {
+	int get_priceoven(int Lv) {
 		int[] price = { 0, 12000, 50000, 50000 };
 		return price[Lv];
 	}
@@ -580,7 +580,7 @@ public class GameRoom : GameBasic
 				m_sprhead[10].gameObject.active = false;
 			} else  {
 				m_sprhead[9].spriteName = "head_skill03_1";
-				m_labelhead[10].text = string.Format("{0}", get_priceobn(n));
+				m_labelhead[10].text = string.Format("{0}", get_priceoven(n));
 				m_labelhead[9].text = string.Format("Lv {0}", n);
 			}
 		}
@@ -986,7 +986,7 @@ public class GameRoom : GameBasic
 			else
 				paneltype = 4;
 			portrait = "head_skill03_1";
-			price = get_priceobn(cLv);
+			price = get_priceoven(cLv);
 		}
 		
 		define.Instance.set_collider(m_panel[3].gameObject, false);
